@@ -23,6 +23,11 @@ public class ChangeButtons : UIDragDropItem
     );
     }
 
+    public void OnResetButtons()
+    {
+        DispatcherSystem.Dispatch("ChangeButtonDefault");
+    }
+
     private void OnDefaultPosition()
     {
         mTrans.localPosition = PlayerPrefsPlus.GetVector3(nameButton + "DefaultPosition");

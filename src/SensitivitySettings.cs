@@ -25,6 +25,7 @@ public class SensitivitySettings : MonoBehaviour
         PlayerPrefs.SetInt("Mouse X", a);
 
         labelX.text = "X: " + a.ToString();
+        DispatcherSystem.Dispatch("UpdateOptions");
     }
 
     public void Y(float y)
@@ -38,5 +39,6 @@ public class SensitivitySettings : MonoBehaviour
         PlayerPrefs.SetInt("Mouse Y", a);
 
         labelY.text = "Y: " + a.ToString();
+        DispatcherSystem.Dispatch("UpdateOptions");
     }
 }

@@ -24,6 +24,7 @@ public class mSelectListRoomButton : MonoBehaviour
 			map.mapName = RoomCustomPropertiesStatic.GetMapName(room);
 			map.mapUrl = RoomCustomPropertiesStatic.GetMapUrl(room);
 			map.mapVersion = RoomCustomPropertiesStatic.GetMapVersion(room);
+			mPhotonSettings.instance.selectMap = map;
 
 			mDownloadMap.OnDownloadMap( map, delegate() {
 				mPhotonSettings.instance.OnJoinRoom(room);

@@ -1,0 +1,5 @@
+public static class VersionManager
+{
+    public static bool testVersion = false;
+    public static string bundleVersion = "1.0";
+}

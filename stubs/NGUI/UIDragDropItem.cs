@@ -1,0 +1,42 @@
+// Stand-in for NGUI's UIDragDropItem (moved by OnDrag, OnDragDropEnd on release) and UIScrollView (drag amount kept).
+using UnityEngine;
+
+public class UIDragDropItem : MonoBehaviour
+{
+    protected Transform mTrans;
+    bool mDragged;
+
+    protected virtual void Start()
+    {
+        mTrans = transform;
+    }
+
+    protected virtual void OnDragDropEnd()
+    {
+    }
+
+    void OnDrag(Vector2 delta)
+    {
+        mTrans.localPosition += new Vector3(delta.x, delta.y, 0f);
+        mDragged = true;
+    }
+
+    void OnPress(bool pressed)
+    {
+        if (!pressed && mDragged)
+        {
+            mDragged = false;
+            OnDragDropEnd();
+        }
+    }
+}
+
+public class UIScrollView : MonoBehaviour
+{
+    public Vector2 dragAmount;
+
+    public void SetDragAmount(float x, float y, bool updateScrollbars)
+    {
+        dragAmount = new Vector2(x, y);
+    }
+}
