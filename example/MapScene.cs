@@ -106,8 +106,7 @@ static class MapScene
         Floor();
         GameObject player = Kit.Obj("Player", null, default(Vector3), true, "Player");
         PlayerMapCreator m = Kit.Add<PlayerMapCreator>(player);
-        CharacterController cc;
-        m.m_FPCamera = Rig(player, true, out cc, out m.m_FPPlayerEventHandler, out m.m_FPController);
+        m.m_FPCamera = Rig(player, true, out _, out m.m_FPPlayerEventHandler, out m.m_FPController);
     }
 
     static void Floor()
