@@ -1,0 +1,111 @@
+using System.Globalization;
+using System.Text.RegularExpressions;
+using CodeStage.AntiCheat.ObscuredTypes;
+using UnityEngine;
+using Xunit;
+
+// One of the players of a round: this process (Alice) or the other program (Bob).
+class Side
+{
+    public Player remote;
+    public string nick;
+
+    // The commands; for the other program, this process runs its frames for as long as they wait.
+    public void Do(params string[] commands)
+    {
+        if (remote == null)
+        {
+            Game.Do(commands);
+            return;
+        }
+        remote.Do(commands);
+        foreach (string c in commands)
+            if (c.StartsWith("wait "))
+                Game.Do(c);
+    }
+
+    public bool Shows(string text, double seconds = 15)
+    {
+        return remote == null ? Game.Shows(text, seconds) : remote.Shows(text, seconds);
+    }
+}
+
+// The rounds on a map, with two players and the stand-in game server.
+public class RoundTests
+{
+    static Side alice = new Side { nick = "Alice" }, bob;
+
+    // Alice here makes a room on Station, Bob joins it from the list, and the round starts.
+    static Player Round(out Side hunter, out Side prop)
+    {
+        Player other = new Player("Bob");
+        bob = new Side { remote = other, nick = "Bob" };
+        Game.Connect("Alice");
+        Game.CreateRoom("Den");
+        other.Do("send \"UI Root/Menu/Connect\" OnClick", "wait 2.5", "send \"UI Root/PlayGame/Rooms/Room(Clone)\" OnClick");
+        Assert.True(Game.Shows("[00dd2f]Bob joined the game[-]", 20));
+        Assert.True(Game.Until(() => RoundSystem.instance.roundState == RoundSystem.RoundState.PlayRound, 8));
+        Game.Do("wait 0.5");
+        bool aliceHunts = PlayerCustomPropertiesStatic.GetTeam(PhotonNetwork.player) == RoundSystem.Team.Hunter;
+        hunter = aliceHunts ? alice : bob;
+        prop = aliceHunts ? bob : alice;
+        return other;
+    }
+
+    [Fact]
+    public void G1_ARoundEndsInHunterWinWhenTheHunterShootsThePropAndTheNextStarts()
+    {
+        Side hunter, prop;
+        using (Round(out hunter, out prop))
+        {
+            Assert.True(hunter.Shows("UI Root/Team: Hunter"));
+            Assert.True(prop.Shows("UI Root/Team: Prop"));
+            Assert.True(prop.Shows("UI Root/Health: 100"));
+            Assert.Equal(1, RoomCustomPropertiesStatic.GetRound(PhotonNetwork.room));
+
+            Game.Do("wait 15");
+            Assert.Matches("UI Root/Time: 3:5[0-9]", Game.Show());
+            hunter.Do("key Fire down", "wait 3", "key Fire up");
+            Assert.True(Game.Shows("[0DC4E0]" + hunter.nick + "[-] killed [d01265]" + prop.nick + "[-]"));
+            Assert.True(Game.Shows("Hunter Win"));
+            if (hunter == alice)
+                Assert.Equal(1, ObscuredPrefs.GetInt("Kills"));
+            Assert.True(prop.Shows("UI Root/Team: Hunter", 5));
+
+            // Both hunt now: Alice stands behind Bob, who is under her crosshair.
+            Transform bobs = GameObject.Find("Bob").GetComponent<ControllerSystem>().hunter.transform;
+            ControllerSystem.instance.hunterController.m_FPController.SetPosition(bobs.position + Vector3.back * 3);
+            Assert.True(Game.Shows("UI Root/Player Name: Bob", 2));
+
+            Assert.True(Game.Until(() => RoomCustomPropertiesStatic.GetRound(PhotonNetwork.room) == 2, 12));
+        }
+    }
+
+    [Fact]
+    public void G2_AHunterWhoShootsTheSceneryDiesSpectatesAndThePropsWin()
+    {
+        Side hunter, prop;
+        using (Round(out hunter, out prop))
+        {
+            Game.Do("wait 15");
+            prop.Do("axis Horizontal 1", "wait 2.5", "axis Horizontal 0");
+            Transform hunterBody = GameObject.Find(hunter.nick).GetComponent<ControllerSystem>().hunter.transform;
+            float z = hunterBody.position.z;
+            hunter.Do("axis Vertical 1", "wait 1", "axis Vertical 0", "wait 0.5");
+            Assert.True(hunterBody.position.z > z + 2);
+            hunter.Do("key Fire down", "wait 0.1", "key Fire up", "wait 0.2");
+            Assert.True(hunter.Shows("UI Root/Health: 95"));
+            Assert.True(prop.Shows("UI Root/Health: 100"));
+
+            hunter.Do("key Fire down", "wait 6", "key Fire up");
+            Assert.True(Game.Shows("[0DC4E0]" + hunter.nick + "[-] died"));
+            Assert.True(Game.Shows("Prop Win"));
+            Assert.True(hunter.Shows("UI Root/Team: Camera"));
+            if (hunter == alice)
+            {
+                Assert.True(ControllerSystem.instance.spectateCamera.activeSelf);
+                Assert.True(Game.Until(() => NGUIRoundSystem.instance.spectateCameraController.activeSelf, 3));
+            }
+        }
+    }
+}
