@@ -108,4 +108,77 @@ public class RoundTests
             }
         }
     }
+
+    const string Join = "send \"UI Root/PlayGame/Rooms/Room(Clone)\" OnClick";
+
+    [Fact]
+    public void G5_AChatLineWithTheTeamsTagReachesEveryPlayer()
+    {
+        using (Player other = new Player("Bob"))
+        {
+            Game.Connect("Alice");
+            Game.CreateRoom("Den");
+            other.Do("send \"UI Root/Menu/Connect\" OnClick", "wait 2.5", Join);
+            Assert.True(Game.Shows("Bob joined the game", 20));
+
+            Game.Do("key Chat down", "wait 0.1", "key Chat up");
+            Assert.True(UICamera.inputHasFocus);
+            Game.Do("type \"UI Root/Chat/Input\" hello shit");
+            Assert.True(other.Shows("[d01265][P] Alice:[-] hello ****"));
+            other.Do("type \"UI Root/Chat/Input\" hi all");
+            Assert.True(Game.Shows("[ffdc08][D] Bob:[-] hi all"));
+        }
+    }
+
+    [Fact]
+    public void G6_AMajorityOfTheOthersKicksAPlayerOnceTheRoundHasBegun()
+    {
+        using (Player other = new Player("Bob"))
+        using (Player third = new Player("Carol"))
+        {
+            Game.Connect("Alice");
+            Game.CreateRoom("Den");
+            other.Do("send \"UI Root/Menu/Connect\" OnClick", "wait 2.5", Join);
+            third.Do("send \"UI Root/Menu/Connect\" OnClick", "wait 2.5", Join);
+            Assert.True(Game.Until(() => PhotonNetwork.playerList.Length == 3, 20));
+            string kickBob = "send \"UI Root/Kick/Lines/" + System.Array.Find(PhotonNetwork.playerList, p => p.name == "Bob").ID + "\" OnClick";
+
+            Assert.Contains("Toast: You can vote again next round", Game.Do("send \"UI Root/Kick Button\" OnClick", "wait 0.1", kickBob));
+            Assert.True(Game.Until(() => RoomCustomPropertiesStatic.GetRound(PhotonNetwork.room) == 1, 8));
+
+            Game.Do(kickBob, "wait 1");
+            Assert.Equal(3, PhotonNetwork.playerList.Length);
+            third.Do("send \"UI Root/Kick Button\" OnClick", "wait 0.2", kickBob);
+            Assert.True(Game.Shows("[d01265]Bob was kicked[-]"));
+            Assert.True(Game.Until(() => PhotonNetwork.playerList.Length == 2));
+        }
+    }
+
+    [Fact]
+    public void G4_G8_AJoinerSpectatesAndSeesTheOthersPropAsItIs()
+    {
+        using (Player other = new Player("Bob"))
+        {
+            Game.Serve();
+            other.CreateRoom("Den", "Station");
+            other.Do("wait 1", "key Fire down", "wait 0.2", "key Fire up", "axis Horizontal 1", "wait 1.5", "axis Horizontal 0");
+            Assert.True(other.Shows("UI Root/Team: Prop", 20));
+            Game.Connect("Alice");
+            Assert.True(Game.Lists("Room(Clone)/Name: Den"));
+            Game.Do(Join);
+            Assert.True(Game.Until(() => Application.loadedLevelName == "Station"));
+
+            Assert.True(Game.Shows("UI Root/Team: Camera"));
+            PropController bobs = GameObject.Find("Bob").GetComponent<ControllerSystem>().propController;
+            Assert.True(Game.Until(() => bobs.selectProp.name == "Barrel", 2));
+            Assert.True(bobs.selectProp.gameObject.activeInHierarchy);
+            Assert.True(bobs.selectProp.transform.position.x > 1);
+
+            Assert.True(Game.Until(() => NGUIRoundSystem.instance.spectateCameraController.activeSelf, 3));
+            Transform camera = ControllerSystem.instance.spectateCamera.transform;
+            Vector3 at = camera.position;
+            Game.Do("axis Vertical 0.1", "wait 0.1", "axis Vertical 0");
+            Assert.True(camera.position.z > at.z + 0.5f);
+        }
+    }
 }
