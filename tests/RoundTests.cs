@@ -36,11 +36,13 @@ public class RoundTests
     static Side alice = new Side { nick = "Alice" }, bob;
 
     // Alice here makes a room on Station, Bob joins it from the list, and the round starts.
-    static Player Round(out Side hunter, out Side prop)
+    static Player Round(out Side hunter, out Side prop, int aliceHealthSkills = 0)
     {
         Player other = new Player("Bob");
         bob = new Side { remote = other, nick = "Bob" };
         Game.Connect("Alice");
+        ObscuredPrefs.SetInt("HealthSkillHunter", aliceHealthSkills);
+        ObscuredPrefs.SetInt("HealthSkillProps", aliceHealthSkills);
         Game.CreateRoom("Den");
         other.Do("send \"UI Root/Menu/Connect\" OnClick", "wait 2.5", "send \"UI Root/PlayGame/Rooms/Room(Clone)\" OnClick");
         Assert.True(Game.Shows("[00dd2f]Bob joined the game[-]", 20));
@@ -56,11 +58,11 @@ public class RoundTests
     public void G1_ARoundEndsInHunterWinWhenTheHunterShootsThePropAndTheNextStarts()
     {
         Side hunter, prop;
-        using (Round(out hunter, out prop))
+        using (Round(out hunter, out prop, 2))
         {
             Assert.True(hunter.Shows("UI Root/Team: Hunter"));
             Assert.True(prop.Shows("UI Root/Team: Prop"));
-            Assert.True(prop.Shows("UI Root/Health: 100"));
+            Assert.True(Game.Shows("UI Root/Health: 110"));
             Assert.Equal(1, RoomCustomPropertiesStatic.GetRound(PhotonNetwork.room));
 
             Game.Do("wait 15");
@@ -106,6 +108,21 @@ public class RoundTests
                 Assert.True(ControllerSystem.instance.spectateCamera.activeSelf);
                 Assert.True(Game.Until(() => NGUIRoundSystem.instance.spectateCameraController.activeSelf, 3));
             }
+        }
+    }
+
+    [Fact]
+    public void G1_ARoundThatRunsOutIsWonByTheProps()
+    {
+        Side hunter, prop;
+        using (Round(out hunter, out prop))
+        {
+            NGUIRoundSystem.instance.roundTime = 18;
+            Game.Do("wait 15");
+            Assert.Matches("UI Root/Time: 0:0[0-3]", Game.Show());
+            Assert.DoesNotContain("Prop Win", Game.Show());
+            Assert.True(Game.Shows("Prop Win", 5));
+            Assert.Equal(RoundSystem.RoundState.EndRound, RoundSystem.instance.roundState);
         }
     }
 
