@@ -60,9 +60,11 @@ static class Game
         return Until(() => Show().Contains(text), seconds);
     }
 
-    // The stand-in game server on this machine, shared by the tests.
+    // The stand-in game server on this machine, shared by the tests; the last test's player here leaves it.
     public static void Serve()
     {
+        if (PhotonNetwork.connected)
+            PhotonNetwork.Disconnect();
         if (server == null)
         {
             server = new PhotonServer.Server();

@@ -55,7 +55,7 @@ public class RoundTests
     }
 
     [Fact]
-    public void G1_ARoundEndsInHunterWinWhenTheHunterShootsThePropAndTheNextStarts()
+    public void G1_G7_AHunterShootsThePropHunterWinThenTheHuntersSeeEachOthersNames()
     {
         Side hunter, prop;
         using (Round(out hunter, out prop, 2))
@@ -196,6 +196,32 @@ public class RoundTests
             Vector3 at = camera.position;
             Game.Do("axis Vertical 0.1", "wait 0.1", "axis Vertical 0");
             Assert.True(camera.position.z > at.z + 0.5f);
+        }
+    }
+
+    [Fact]
+    public void G8_AJoinerMidRoundSeesTheHunterWhereHeStandsInHisSkin()
+    {
+        using (Player other = new Player("Bob"))
+        using (Player third = new Player("Carol"))
+        {
+            Game.Serve();
+            other.CreateRoom("Den", "Station");
+            Assert.True(other.Shows("UI Root/Team: Prop", 20));
+            third.Do("send \"UI Root/Menu/Connect\" OnClick", "wait 2.5", Join, "wait 5");
+            Assert.True(third.Shows("UI Root/Time: 0:", 20));
+            Game.Connect("Alice");
+            Assert.True(Game.Lists("Room(Clone)/Players: 2/4"));
+            Game.Do(Join);
+            Assert.True(Game.Until(() => Application.loadedLevelName == "Station"));
+            Assert.True(Game.Shows("UI Root/Team: Camera"));
+
+            Game.Do("wait 1");
+            ControllerSystem hunter = System.Array.Find(Object.FindObjectsOfType<ControllerSystem>(), c => c.activeController == ControllerSystem.ActiveControllerEnum.Hunter);
+            Assert.True(hunter.hunter.activeSelf);
+            Assert.True((hunter.hunter.transform.position - RoundSystem.instance.spawnHunter.position).magnitude < 2);
+            HunterController.SkinsClass skin = hunter.hunterController.skinSettings;
+            Assert.Same(skin.skinsModel[0], skin.model.material);
         }
     }
 }
