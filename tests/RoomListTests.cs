@@ -3,15 +3,22 @@ using Xunit;
 
 public class RoomListTests
 {
+    // Bob makes a room on Garage; Alice here connects and sees it in her list.
+    static Player BobsRoomListed()
+    {
+        Player bob = new Player("Bob");
+        Game.Serve();
+        bob.CreateRoom("Den", "Garage");
+        Game.Connect("Alice");
+        Assert.True(Game.Lists("UI Root/PlayGame/Rooms/Room(Clone)/Name: Den"));
+        return bob;
+    }
+
     [Fact]
     public void M2_TheRoomListShowsEachRoomAndTheCounts()
     {
-        using (Player bob = new Player("Bob"))
+        using (BobsRoomListed())
         {
-            Game.Serve();
-            bob.CreateRoom("Den", "Garage");
-            Game.Connect("Alice");
-            Assert.True(Game.Lists("UI Root/PlayGame/Rooms/Room(Clone)/Name: Den"));
             string shown = Game.Show();
             Assert.Contains("UI Root/PlayGame/Rooms/Room(Clone)/Map: Garage", shown);
             Assert.Contains("UI Root/PlayGame/Rooms/Room(Clone)/Players: 1/4", shown);
@@ -25,12 +32,8 @@ public class RoomListTests
     [Fact]
     public void M4_JoiningFromTheListLoadsTheRoomsMap()
     {
-        using (Player bob = new Player("Bob"))
+        using (BobsRoomListed())
         {
-            Game.Serve();
-            bob.CreateRoom("Den", "Garage");
-            Game.Connect("Alice");
-            Assert.True(Game.Lists("Room(Clone)/Name: Den"));
             Game.Do("send \"UI Root/PlayGame/Rooms/Room(Clone)\" OnClick");
             Assert.Contains("System/Label: Loading...", Game.Show());
             Assert.True(Game.Until(() => Application.loadedLevelName == "Garage"));
@@ -42,12 +45,7 @@ public class RoomListTests
     [Fact]
     public void M4_ARefusedJoinSaysTheServerIsFull()
     {
-        Player bob = new Player("Bob");
-        Game.Serve();
-        bob.CreateRoom("Den", "Garage");
-        Game.Connect("Alice");
-        Assert.True(Game.Lists("Room(Clone)/Name: Den"));
-        bob.Dispose();
+        BobsRoomListed().Dispose();
         Game.Do("wait 1", "send \"UI Root/PlayGame/Rooms/Room(Clone)\" OnClick");
         Assert.True(Game.Shows("System/Label: The server is full"));
         Assert.Equal("Menu", Application.loadedLevelName);

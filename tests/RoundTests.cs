@@ -126,6 +126,16 @@ public class RoundTests
         }
     }
 
+    // Alice here joins the room of the list that the text names, and spectates.
+    static void JoinAsAlice(string listed)
+    {
+        Game.Connect("Alice");
+        Assert.True(Game.Lists(listed));
+        Game.Do(Join);
+        Assert.True(Game.Until(() => Application.loadedLevelName == "Station"));
+        Assert.True(Game.Shows("UI Root/Team: Camera"));
+    }
+
     const string Join = "send \"UI Root/PlayGame/Rooms/Room(Clone)\" OnClick";
 
     [Fact]
@@ -180,12 +190,7 @@ public class RoundTests
             other.CreateRoom("Den", "Station");
             other.Do("wait 1", "key Fire down", "wait 0.2", "key Fire up", "axis Horizontal 1", "wait 1.5", "axis Horizontal 0");
             Assert.True(other.Shows("UI Root/Team: Prop", 20));
-            Game.Connect("Alice");
-            Assert.True(Game.Lists("Room(Clone)/Name: Den"));
-            Game.Do(Join);
-            Assert.True(Game.Until(() => Application.loadedLevelName == "Station"));
-
-            Assert.True(Game.Shows("UI Root/Team: Camera"));
+            JoinAsAlice("Room(Clone)/Name: Den");
             PropController bobs = GameObject.Find("Bob").GetComponent<ControllerSystem>().propController;
             Assert.True(Game.Until(() => bobs.selectProp.name == "Barrel", 2));
             Assert.True(bobs.selectProp.gameObject.activeInHierarchy);
@@ -210,11 +215,7 @@ public class RoundTests
             Assert.True(other.Shows("UI Root/Team: Prop", 20));
             third.Do("send \"UI Root/Menu/Connect\" OnClick", "wait 2.5", Join, "wait 5");
             Assert.True(third.Shows("UI Root/Time: 0:", 20));
-            Game.Connect("Alice");
-            Assert.True(Game.Lists("Room(Clone)/Players: 2/4"));
-            Game.Do(Join);
-            Assert.True(Game.Until(() => Application.loadedLevelName == "Station"));
-            Assert.True(Game.Shows("UI Root/Team: Camera"));
+            JoinAsAlice("Room(Clone)/Players: 2/4");
 
             Game.Do("wait 1");
             ControllerSystem hunter = System.Array.Find(Object.FindObjectsOfType<ControllerSystem>(), c => c.activeController == ControllerSystem.ActiveControllerEnum.Hunter);
