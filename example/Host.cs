@@ -122,8 +122,7 @@ public static class Host
                     break;
                 case "pause":
                 case "resume":
-                    foreach (GameObject go in Object.FindObjectsOfType<GameObject>())
-                        go.SendMessage("OnApplicationPause", t[0] == "pause", SendMessageOptions.DontRequireReceiver);
+                    EngineHost.SendToAll("OnApplicationPause", t[0] == "pause");
                     break;
                 case "quit": quit = true; break;
                 default: System.Console.WriteLine("error: unknown command " + t[0]); break;

@@ -18,13 +18,7 @@ namespace CodeStage.AntiCheat.Detectors
 
         public static void StartDetection(Action callback)
         {
-            if (instance == null)
-            {
-                var go = new GameObject("SpeedHackDetector");
-                DontDestroyOnLoad(go);
-                instance = go.AddComponent<SpeedHackDetector>();
-            }
-            instance.callback = callback;
+            EngineHost.Persistent(ref instance, "SpeedHackDetector").callback = callback;
         }
 
         void Update()

@@ -38,11 +38,11 @@ namespace Holoville.HOTween
 
     public class Tweener
     {
-        public bool isComplete;
         internal object target;
         internal float duration, time;
         internal TweenParms parms;
         internal object[] from, to;
+        MemberInfo[] members;
         internal bool killed;
 
         public void Kill() { killed = true; }
@@ -59,10 +59,12 @@ namespace Holoville.HOTween
             {
                 from = new object[parms.props.Count];
                 to = new object[from.Length];
+                members = new MemberInfo[from.Length];
                 for (int i = 0; i < from.Length; i++)
                 {
                     object[] p = parms.props[i];
-                    from[i] = Get((string)p[0]);
+                    members[i] = (MemberInfo)target.GetType().GetProperty((string)p[0]) ?? target.GetType().GetField((string)p[0]);
+                    from[i] = Get(members[i]);
                     object v = from[i] is float ? System.Convert.ToSingle(p[1]) : p[1];
                     if ((bool)p[2])
                         v = v is float ? (float)from[i] + (float)v : (object)((Vector3)from[i] + (Vector3)v);
@@ -71,30 +73,24 @@ namespace Holoville.HOTween
             }
             float t = duration > 0 ? Mathf.Clamp01((time - parms.delay) / duration) : 1;
             for (int i = 0; i < from.Length; i++)
-                Set((string)parms.props[i][0], from[i] is float
+                Set(members[i], from[i] is float
                     ? Mathf.Lerp((float)from[i], (float)to[i], t)
                     : (object)Vector3.Lerp((Vector3)from[i], (Vector3)to[i], t));
             if (t < 1)
                 return false;
-            isComplete = true;
             if (parms.onComplete != null)
                 parms.onComplete();
             return true;
         }
 
-        object Get(string name)
-        {
-            PropertyInfo p = target.GetType().GetProperty(name);
-            return p != null ? p.GetValue(target, null) : target.GetType().GetField(name).GetValue(target);
-        }
+        object Get(MemberInfo m) => m is PropertyInfo p ? p.GetValue(target, null) : ((FieldInfo)m).GetValue(target);
 
-        void Set(string name, object value)
+        void Set(MemberInfo m, object value)
         {
-            PropertyInfo p = target.GetType().GetProperty(name);
-            if (p != null)
+            if (m is PropertyInfo p)
                 p.SetValue(target, value, null);
             else
-                target.GetType().GetField(name).SetValue(target, value);
+                ((FieldInfo)m).SetValue(target, value);
         }
     }
 
@@ -109,14 +105,8 @@ namespace Holoville.HOTween
 
         public static Tweener To(object target, float duration, TweenParms parms)
         {
-            if (runner == null)
-            {
-                GameObject go = new GameObject("HOTween");
-                Object.DontDestroyOnLoad(go);
-                runner = go.AddComponent<Runner>();
-            }
             Tweener tween = new Tweener { target = target, duration = duration, parms = parms };
-            runner.tweens.Add(tween);
+            EngineHost.Persistent(ref runner, "HOTween").tweens.Add(tween);
             return tween;
         }
 

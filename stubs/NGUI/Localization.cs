@@ -24,8 +24,7 @@ public static class Localization
             if (i < 1)
                 return;
             mColumn = i;
-            foreach (GameObject go in Object.FindObjectsOfType(typeof(GameObject)))
-                go.SendMessage("OnLocalize", SendMessageOptions.DontRequireReceiver);
+            EngineHost.SendToAll("OnLocalize", null);
         }
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UIDragDropItem (moved by OnDrag, OnDragDropEnd on release) and UIScrollView (drag amount kept).
+// Stand-in for NGUI's UIDragDropItem (moved by OnDrag, OnDragDropEnd on release) and UIScrollView (SetDragAmount does nothing).
 using UnityEngine;
 
 public class UIDragDropItem : MonoBehaviour
@@ -33,10 +33,5 @@ public class UIDragDropItem : MonoBehaviour
 
 public class UIScrollView : MonoBehaviour
 {
-    public Vector2 dragAmount;
-
-    public void SetDragAmount(float x, float y, bool updateScrollbars)
-    {
-        dragAmount = new Vector2(x, y);
-    }
+    public void SetDragAmount(float x, float y, bool updateScrollbars) { }
 }

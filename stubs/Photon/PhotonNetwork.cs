@@ -69,7 +69,6 @@ public static class PhotonNetwork
     public static bool inRoom => room != null;
     public static bool isMasterClient => offlineMode || masterClient == player;
     public static PhotonPlayer[] playerList => players.ToArray();
-    public static PhotonPlayer[] otherPlayers => players.FindAll(p => p != player).ToArray();
     public static double time { get { lock (inbox) return serverTime + sinceSync.Elapsed.TotalSeconds; } }
     public static int GetPing() => ping;
     public static RoomInfo[] GetRoomList() => roomList;
@@ -83,11 +82,7 @@ public static class PhotonNetwork
 
     public static void ConnectToMaster(string host, int port, string appId, string gameVersion)
     {
-        if (pump == null)
-        {
-            pump = new GameObject("PhotonPump").AddComponent<Pump>();
-            Object.DontDestroyOnLoad(pump.gameObject);
-        }
+        EngineHost.Persistent(ref pump, "PhotonPump");
         Close();
         TcpClient t = tcp = new TcpClient { NoDelay = true };
         object[] hello = { PhotonWire.Hello, appId, gameVersion, player.name };
@@ -212,12 +207,7 @@ public static class PhotonNetwork
         }
     }
 
-    static void Call(string name, object arg = null)
-    {
-        HashSet<GameObject> done = new HashSet<GameObject>();
-        foreach (MonoBehaviour b in Object.FindObjectsOfType(typeof(MonoBehaviour)))
-            if (done.Add(b.gameObject)) b.gameObject.SendMessage(name, arg, SendMessageOptions.DontRequireReceiver);
-    }
+    static void Call(string name, object arg = null) => EngineHost.SendToAll(name, arg);
 
     static void Close()
     {

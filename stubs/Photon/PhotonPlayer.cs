@@ -52,12 +52,7 @@ public class RoomInfo
 
 public class Room : RoomInfo
 {
-    public readonly bool visible;
-
-    internal Room(object[] w) : base(w)
-    {
-        visible = (bool)w[5];
-    }
+    internal Room(object[] w) : base(w) { }
 
     public override int playerCount => PhotonNetwork.playerList.Length;
 

@@ -11,13 +11,7 @@ public class vp_Timer : MonoBehaviour
 
     public static void In(float delay, Callback callback)
     {
-        if (runner == null)
-        {
-            GameObject go = new GameObject("vp_Timer");
-            DontDestroyOnLoad(go);
-            runner = go.AddComponent<vp_Timer>();
-        }
-        runner.timers.Add(new KeyValuePair<float, Callback>(Time.time + delay, callback));
+        EngineHost.Persistent(ref runner, "vp_Timer").timers.Add(new KeyValuePair<float, Callback>(Time.time + delay, callback));
     }
 
     void Update()

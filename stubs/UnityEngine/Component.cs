@@ -26,9 +26,6 @@ public class Component : Object
         gameObject.SendMessage(methodName, value, options);
 
     public void SendMessage(string methodName, SendMessageOptions options) => gameObject.SendMessage(methodName, options);
-
-    public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
-        gameObject.BroadcastMessage(methodName, value, options);
 }
 
 public class Behaviour : Component
@@ -87,9 +84,7 @@ public class MonoBehaviour : Behaviour
         return EngineHost.last;
     }
 
-    public void StopAllCoroutines() => EngineHost.StopRoutines(this);
     public void Invoke(string methodName, float time) => EngineHost.invokes.Add((this, methodName, Time.time + time));
-    public void CancelInvoke() => EngineHost.invokes.RemoveAll(v => ReferenceEquals(v.b, this));
     public static void print(object message) => Debug.Log(message);
 }
 

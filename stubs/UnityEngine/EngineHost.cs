@@ -24,8 +24,6 @@ public static class EngineHost
     static Dictionary<string, GameObject> built = new Dictionary<string, GameObject>();
     static Dictionary<(Type, string), MethodInfo[]> methods = new Dictionary<(Type, string), MethodInfo[]>();
 
-    public static event Action onFrame;
-
     public static void AddScene(string name, Action build) => scenes.Add((name, build));
 
     public static void RegisterPrefab(string path, Func<GameObject> build)
@@ -99,8 +97,6 @@ public static class EngineHost
 
     public static void Frame(float deltaTime)
     {
-        try { onFrame?.Invoke(); }
-        catch (Exception e) { Console.WriteLine(e); }
         Time.Step(deltaTime);
         Phase(null);
         Phase("FixedUpdate");
@@ -253,6 +249,25 @@ public static class EngineHost
         if (i >= 0)
             level = i;
     }
+
+    // A message to every active object, where it has a receiver.
+    public static void SendToAll(string name, object arg)
+    {
+        foreach (GameObject go in Object.FindObjectsOfType<GameObject>())
+            go.SendMessage(name, arg, SendMessageOptions.DontRequireReceiver);
+    }
+
+    // A library's runner: made when first needed (or gone), kept across level loads.
+    internal static T Persistent<T>(ref T slot, string name) where T : MonoBehaviour
+    {
+        if (slot == null)
+        {
+            GameObject go = new GameObject(name);
+            Object.DontDestroyOnLoad(go);
+            slot = go.AddComponent<T>();
+        }
+        return slot;
+    }
 }
 
 // Waits for a WWW to be done or a coroutine to end; anything else, for the next frame.
@@ -272,16 +287,14 @@ public static class Time
     public static float time { get; private set; }
     public static float deltaTime { get; private set; }
     public static float unscaledDeltaTime { get; private set; }
-    public static float realtimeSinceStartup { get; private set; }
-    public static float fixedDeltaTime { get; set; } = 0.02f;
     public static float timeScale { get; set; } = 1;
     public static int frameCount { get; private set; }
 
     internal static void Step(float dt)
     {
         frameCount++;
-        realtimeSinceStartup += unscaledDeltaTime = dt;
-        time += deltaTime = fixedDeltaTime = dt * timeScale;
+        unscaledDeltaTime = dt;
+        time += deltaTime = dt * timeScale;
     }
 }
 

@@ -85,21 +85,18 @@ public class GameObject : Object
     public Collider collider => GetComponent<Collider>();
 
     public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
-        Message(methodName, value, options, false);
+        Message(methodName, value, options);
 
-    public void SendMessage(string methodName, SendMessageOptions options) => Message(methodName, null, options, false);
+    public void SendMessage(string methodName, SendMessageOptions options) => Message(methodName, null, options);
 
-    public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
-        Message(methodName, value, options, true);
-
-    void Message(string name, object value, SendMessageOptions options, bool down)
+    void Message(string name, object value, SendMessageOptions options)
     {
-        if (!Deliver(name, value, down) && options == SendMessageOptions.RequireReceiver)
+        if (!Deliver(name, value) && options == SendMessageOptions.RequireReceiver)
             Debug.LogError("SendMessage " + name + " has no receiver!");
     }
 
-    // To every script of this active object (and, down, of its children), enabled or not.
-    bool Deliver(string name, object value, bool down)
+    // To every script of this active object, enabled or not.
+    bool Deliver(string name, object value)
     {
         bool got = false;
         if (!activeInHierarchy)
@@ -107,9 +104,6 @@ public class GameObject : Object
         foreach (Component c in components.ToArray())
             if (c is MonoBehaviour && !c.destroyed)
                 got |= EngineHost.Call(c, name, value, true);
-        if (down)
-            foreach (Transform t in transform.children.ToArray())
-                got |= t.gameObject.Deliver(name, value, true);
         return got;
     }
 

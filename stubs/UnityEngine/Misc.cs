@@ -12,17 +12,9 @@ public class AudioSource : Behaviour
 {
     public AudioClip clip;
     public float pitch = 1, volume = 1;
-    public bool isPlaying { get; private set; }
-    public AudioClip lastPlayed { get; private set; }
-
-    public void Play()
-    {
-        isPlaying = clip != null;
-        lastPlayed = clip;
-    }
-
-    public void PlayOneShot(AudioClip clip, float volumeScale = 1f) => lastPlayed = clip;
-    public void Stop() => isPlaying = false;
+    public void Play() { }
+    public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { }
+    public void Stop() { }
 }
 
 public class Animator : Behaviour

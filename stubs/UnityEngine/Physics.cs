@@ -18,7 +18,7 @@ public struct RaycastHit
     public Collider collider;
 
     public Rigidbody rigidbody => collider.attachedRigidbody;
-    public Transform transform => rigidbody != null ? rigidbody.transform : collider.transform;
+    public Transform transform => rigidbody is Rigidbody r ? r.transform : collider.transform;
 }
 
 public class Camera : Behaviour
@@ -96,10 +96,10 @@ public static class Physics
 
     // Pushes the body out of the solid colliders along the axis of least depth; the velocity loses
     // its part into them.
-    internal static CollisionFlags PushOut(Collider self, Transform body, ref Vector3 velocity)
+    internal static CollisionFlags PushOut(Collider self, Transform body, ref Vector3 velocity, List<Collider> live)
     {
         CollisionFlags flags = CollisionFlags.None;
-        foreach (Collider c in Collider.Live())
+        foreach (Collider c in live)
         {
             Bounds a = self.bounds, b = c.bounds;
             Vector3 d = Depth(a, b);
@@ -116,13 +116,13 @@ public static class Physics
 
     internal static void Step(float deltaTime)
     {
+        List<Collider> live = Collider.Live();
         foreach (Rigidbody r in Rigidbody.all.ToArray())
             if (r == null)
                 Rigidbody.all.Remove(r);
             else if (r.gameObject.activeInHierarchy)
-                r.Step(deltaTime);
+                r.Step(deltaTime, live);
 
-        List<Collider> live = Collider.Live();
         List<Transform> bodies = live.ConvertAll(c => c.Body());
         List<Bounds> boxes = live.ConvertAll(c => c.bounds);
         HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();

@@ -30,14 +30,17 @@ public abstract class Collider : Component
         get
         {
             for (Transform t = transform; t != null; t = t.parent)
-                if (t.GetComponent<Rigidbody>() != null)
-                    return t.GetComponent<Rigidbody>();
+            {
+                Rigidbody r = t.GetComponent<Rigidbody>();
+                if (r != null)
+                    return r;
+            }
             return null;
         }
     }
 
     // The transform that moves this collider: a controller's own, or its rigidbody's.
-    internal Transform Body() => this is CharacterController ? transform : attachedRigidbody != null ? attachedRigidbody.transform : null;
+    internal Transform Body() => this is CharacterController ? transform : attachedRigidbody is Rigidbody r ? r.transform : null;
 
     internal static List<Collider> Live()
     {
@@ -68,7 +71,7 @@ public class CharacterController : Collider
     public CollisionFlags Move(Vector3 motion)
     {
         transform.position += motion;
-        CollisionFlags flags = Physics.PushOut(this, transform, ref motion);
+        CollisionFlags flags = Physics.PushOut(this, transform, ref motion, Live());
         isGrounded = (flags & CollisionFlags.Below) != 0;
         return flags;
     }
@@ -100,7 +103,7 @@ public class Rigidbody : Component
 
     // Forces and gravity, then the move in steps of at most 0.1 so as not to pass through floors;
     // on the ground it slows down to rest.
-    internal void Step(float dt)
+    internal void Step(float dt, List<Collider> live)
     {
         if (!isKinematic)
         {
@@ -113,7 +116,7 @@ public class Rigidbody : Component
             {
                 transform.position += velocity * (dt / n);
                 if (c != null && c.enabled && !c.isTrigger)
-                    flags |= Physics.PushOut(c, transform, ref velocity);
+                    flags |= Physics.PushOut(c, transform, ref velocity, live);
             }
             if ((flags & CollisionFlags.Below) != 0)
             {
