@@ -14,7 +14,6 @@ public static class Host
     internal static List<string> maps;
     static Stopwatch clock = Stopwatch.StartNew();
     static double last;
-    static bool quit;
 
     public static void Main(string[] args)
     {
@@ -73,8 +72,8 @@ public static class Host
                 lock (lines) lines.Enqueue(line);
             lock (lines) end = true;
         }) { IsBackground = true }.Start();
-        quit = false;
-        while (!quit)
+        EngineHost.quit = false;
+        while (!EngineHost.quit)
         {
             Tick();
             string line = null;
@@ -119,12 +118,20 @@ public static class Host
                 case "show":
                     foreach (UILabel label in Object.FindObjectsOfType<UILabel>())
                         System.Console.WriteLine(Path(label.transform) + ": " + label.text.Replace("\n", "\\n"));
+                    // No renderer: the view and each player's body in words.
+                    foreach (Camera camera in Object.FindObjectsOfType<Camera>())
+                        if (camera.enabled)
+                            Place("view", camera.transform);
+                    foreach (ControllerSystem c in Object.FindObjectsOfType<ControllerSystem>())
+                        foreach (GameObject body in new[] { c.hunter, c.propController.selectProp.gameObject })
+                            if (body.activeInHierarchy)
+                                Place("body", body.transform);
                     break;
                 case "pause":
                 case "resume":
                     EngineHost.SendToAll("OnApplicationPause", t[0] == "pause");
                     break;
-                case "quit": quit = true; break;
+                case "quit": EngineHost.quit = true; break;
                 default: System.Console.WriteLine("error: unknown command " + t[0]); break;
             }
         }
@@ -163,6 +170,12 @@ public static class Host
     static string Path(Transform t)
     {
         return t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
+    }
+
+    static void Place(string what, Transform t)
+    {
+        System.Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0} {1}: position {2:F1},{3:F1},{4:F1} angles {5:F1},{6:F1},{7:F1}",
+            what, Path(t), t.position.x, t.position.y, t.position.z, t.eulerAngles.x, t.eulerAngles.y, t.eulerAngles.z));
     }
 
     static float Float(string s)

@@ -126,6 +126,19 @@ public class RoundTests
         }
     }
 
+    [Fact]
+    public void G1_G9_TheMasterLeavesMidRoundAndTheOneWhoStaysEndsTheRound()
+    {
+        Side hunter, prop;
+        using (Round(out hunter, out prop))
+        {
+            Game.Do("send \"UI Root/Exit\" OnClick");
+            Assert.True(bob.Shows("[d01265]Alice left the game[-]"));
+            Assert.True(bob.Shows(hunter == bob ? "Hunter Win" : "Prop Win"));
+            Assert.True(bob.Shows("Waiting players", 10));
+        }
+    }
+
     // Alice here joins the room of the list that the text names, and spectates.
     static void JoinAsAlice(string listed)
     {

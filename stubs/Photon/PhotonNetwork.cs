@@ -180,10 +180,12 @@ public static class PhotonNetwork
                 players.Remove(p);
                 foreach (PhotonView v in PhotonView.all.Values)
                     if (v != null && v.ownerId == p.ID) Object.Destroy(v.transform.root.gameObject);
+                if (p == masterClient)
+                {
+                    masterClient = FindPlayer((int)m[3]);
+                    Call("OnMasterClientSwitched", masterClient);
+                }
                 Call("OnPhotonPlayerDisconnected", p);
-                if (p != masterClient) break;
-                masterClient = FindPlayer((int)m[3]);
-                Call("OnMasterClientSwitched", masterClient);
                 break;
             case PhotonWire.PlayerProps:
                 if (p == null) break;

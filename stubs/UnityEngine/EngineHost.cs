@@ -17,6 +17,7 @@ public static class EngineHost
     internal static List<(MonoBehaviour b, string name, float time)> invokes = new List<(MonoBehaviour, string, float)>();
     internal static int building, level = -1;
     internal static bool makingAsset;
+    public static bool quit; // the host's loop ends
     internal static Coroutine last;
     static List<(string name, Action build)> scenes = new List<(string, Action)>();
     static List<Coroutine> routines = new List<Coroutine>();
@@ -318,7 +319,11 @@ public static class Application
     public static void LoadLevel(string name) => EngineHost.LoadLevel(name, 0);
     public static void LoadLevel(int index) => EngineHost.LoadLevel(null, index);
     public static void OpenURL(string url) => Console.WriteLine("OpenURL: " + url);
-    public static void Quit() => Console.WriteLine("Quit");
+    public static void Quit()
+    {
+        Console.WriteLine("Quit");
+        EngineHost.quit = true;
+    }
 }
 
 public static class Debug
