@@ -22,8 +22,14 @@ public class MenuTests
     {
         Game.Start("--server", "127.0.0.2");
         Game.Do("send \"UI Root/Menu/Connect\" OnClick");
-        Assert.True(Game.Shows("System/Label: ExceptionOnConnect"));
+        Assert.True(Game.Shows("System/Label: No network connecting"));
         Assert.True(Game.Shows("UI Root/Menu/Language/Label"));
+
+        PhotonServer.Server late = new PhotonServer.Server();
+        late.Start("127.0.0.2", 5055);
+        Game.Do("send \"UI Root/Menu/Connect\" OnClick");
+        Assert.True(Game.Shows("UI Root/PlayGame/Online: Players online: 1"));
+        late.Stop();
     }
 
     [Fact]

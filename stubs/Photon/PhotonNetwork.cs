@@ -144,6 +144,7 @@ public static class PhotonNetwork
             case ConnectFailed:
                 Close();
                 Call("OnFailedToConnectToPhoton", StatusCode.ExceptionOnConnect);
+                Call("OnDisconnectedFromPhoton");
                 break;
             case Closed:
                 Disconnect();
