@@ -127,6 +127,7 @@ public class SceneTests
         Game.Do("send \"UI Root/Exit\" OnClick");
         Assert.True(Game.Until(() => Application.loadedLevelName == "Menu"));
         Assert.False(PhotonNetwork.inRoom);
+        Assert.DoesNotContain("Waiting players", Game.Do("wait 5", "show"));
 
         Game.Do("send \"UI Root/Menu/Connect\" OnClick");
         Assert.True(Game.Shows("UI Root/PlayGame/Online"));

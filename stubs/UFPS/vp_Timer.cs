@@ -27,7 +27,7 @@ public class vp_Timer : MonoBehaviour
             Callback callback = timers[next].Value;
             timers.RemoveAt(next);
             try { callback(); }
-            catch (System.Exception e) { Debug.LogError(e); }
+            catch (System.Exception e) { Debug.LogError(e.GetType().FullName + ": " + e.Message); }
         }
     }
 }

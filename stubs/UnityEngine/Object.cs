@@ -64,6 +64,8 @@ public class Object
 
     static Object Copy(Object original, bool place, Vector3 position, Quaternion rotation)
     {
+        if (original == null)
+            throw new ArgumentException("The Object you want to instantiate is null.");
         GameObject src = Go(original), copy;
         var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
         var made = new List<Component>();
