@@ -118,7 +118,10 @@ public static class Host
                 case "show":
                     foreach (UILabel label in Object.FindObjectsOfType<UILabel>())
                         System.Console.WriteLine(Path(label.transform) + ": " + label.text.Replace("\n", "\\n"));
-                    // No renderer: the view and each player's body in words.
+                    // No renderer: the sprites, the view and each player's body in words.
+                    foreach (UISprite sprite in Object.FindObjectsOfType<UISprite>())
+                        System.Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "sprite {0}: position {1:F1},{2:F1} scale {3:F1} alpha {4:F2}", Path(sprite.transform),
+                            sprite.transform.localPosition.x, sprite.transform.localPosition.y, sprite.transform.localScale.x, sprite.alpha));
                     foreach (Camera camera in Object.FindObjectsOfType<Camera>())
                         if (camera.enabled)
                             Place("view", camera.transform);

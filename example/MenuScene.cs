@@ -113,7 +113,11 @@ static class MenuScene
         Transform buttons = Kit.Obj("Buttons", p[6]).transform;
         string[] keys = "Fire Jump Rotate StandartPosition Chat".Split(' ');
         for (int i = 0; i < keys.Length; i++)
-            Kit.Add<ChangeButtons>(Kit.Obj(keys[i], buttons, new Vector3(-200 + 100 * i, -150, 0))).nameButton = keys[i];
+        {
+            GameObject key = Kit.Obj(keys[i], buttons, new Vector3(-200 + 100 * i, -150, 0));
+            Kit.Add<UISprite>(key);
+            Kit.Add<ChangeButtons>(key).nameButton = keys[i];
+        }
         Button(buttons, "Reset", buttons.GetChild(0).gameObject, "OnResetButtons");
     }
 
