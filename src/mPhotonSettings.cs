@@ -34,6 +34,8 @@ public class mPhotonSettings : MonoBehaviour
 			
 			vp_Timer.In(0.5f, delegate()
 			            {
+				selectRegion = mSelectRegion.instance.selectRegion;
+				selectServer = mSelectServer.instance.selectServer;
 				PhotonNetwork.ConnectToMaster(regions[selectRegion], 5055, selectServerID[selectServer], VersionManager.bundleVersion);
 			});
 			vp_Timer.In(Random.value, delegate()

@@ -15,6 +15,10 @@ public class MenuTests
         Game.Do("send \"UI Root/PlayGame/Back\" OnClick", "send \"UI Root/Menu/Connect\" OnClick");
         Assert.DoesNotContain("Connecting...", Game.Show());
         Assert.Contains("UI Root/PlayGame/Online", Game.Show());
+
+        // Another server while connected: the old connection is dropped and the new one made.
+        Game.Do("send \"UI Root/PlayGame/Back\" OnClick", "send \"UI Root/Menu/Server\" OnSelectServer02", "send \"UI Root/Menu/Connect\" OnClick");
+        Assert.True(Game.Shows("UI Root/PlayGame/Online: Players online:"));
     }
 
     [Fact]

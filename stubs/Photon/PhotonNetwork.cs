@@ -34,7 +34,7 @@ public static class PhotonNetwork
     static readonly List<PhotonPlayer> players = new List<PhotonPlayer>();
     static RoomInfo[] roomList = new RoomInfo[0];
     static Pump pump;
-    const int Closed = -1, ConnectFailed = -2, Rpc = 0, Spawn = 1, Serialize = 2;
+    const int Closed = -1, ConnectFailed = -2, Disconnected = -3, Rpc = 0, Spawn = 1, Serialize = 2;
 
     class Pump : MonoBehaviour
     {
@@ -148,6 +148,9 @@ public static class PhotonNetwork
                 break;
             case Closed:
                 Disconnect();
+                break;
+            case Disconnected:
+                Call("OnDisconnectedFromPhoton");
                 break;
             case PhotonWire.Welcome:
                 welcomed = true;
@@ -263,7 +266,7 @@ public static class PhotonNetwork
     {
         if (tcp == null) return;
         Close();
-        Call("OnDisconnectedFromPhoton");
+        lock (inbox) inbox.Enqueue((null, new object[] { Disconnected })); // as in PUN, the callback comes when messages are next handled
     }
 
     public static void CreateRoom(string roomName, bool isVisible, bool isOpen, int maxPlayers, Hashtable customRoomProperties, string[] propsToListInLobby)
