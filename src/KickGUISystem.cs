@@ -52,6 +52,7 @@ public class KickGUISystem : MonoBehaviour
     {
         for (int i = 0; i < labels.Count; i++)
         {
+            labels[i].SetActive(false);
             pool.Add(labels[i]);
         }
         labels.Clear();

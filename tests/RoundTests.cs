@@ -181,7 +181,8 @@ public class RoundTests
             other.Do("send \"UI Root/Menu/Connect\" OnClick", "wait 2.5", Join);
             third.Do("send \"UI Root/Menu/Connect\" OnClick", "wait 2.5", Join);
             Assert.True(Game.Until(() => PhotonNetwork.playerList.Length == 3, 20));
-            string kickBob = "send \"UI Root/Kick/Lines/" + System.Array.Find(PhotonNetwork.playerList, p => p.name == "Bob").ID + "\" OnClick";
+            string bobsLine = "UI Root/Kick/Lines/" + System.Array.Find(PhotonNetwork.playerList, p => p.name == "Bob").ID;
+            string kickBob = "send \"" + bobsLine + "\" OnClick";
 
             Assert.Contains("Toast: You can vote again next round", Game.Do("send \"UI Root/Kick Button\" OnClick", "wait 0.1", kickBob));
             Assert.True(Game.Until(() => RoomCustomPropertiesStatic.GetRound(PhotonNetwork.room) == 1, 8));
@@ -191,6 +192,10 @@ public class RoundTests
             third.Do("send \"UI Root/Kick Button\" OnClick", "wait 0.2", kickBob);
             Assert.True(Game.Shows("[d01265]Bob was kicked[-]"));
             Assert.True(Game.Until(() => PhotonNetwork.playerList.Length == 2));
+
+            string list = Game.Do("send \"UI Root/Kick/Close\" OnClick", "send \"UI Root/Kick Button\" OnClick", "wait 0.1", "show");
+            Assert.Contains(": Carol", list);
+            Assert.DoesNotContain(bobsLine + ": Bob", list);
         }
     }
 
