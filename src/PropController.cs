@@ -303,6 +303,7 @@ public class PropController : Photon.MonoBehaviour
 		//Создание луча по направлению где стоит камера, чтобы когда мы будем находится напротив предмета изменить его на наш.
 		Ray ray = cameraSettings.camera.camera.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0));
 		RaycastHit[] hits = Physics.RaycastAll(ray, 8);
+		System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));//Ближайший предмет первым.
 
 		for (int i = 0; i < hits.Length; i++)
 		{
@@ -327,6 +328,7 @@ public class PropController : Photon.MonoBehaviour
 				{
 					photonView.RPC("OnCreateProp", PhotonTargets.All, nameProp, propScene.defaultRotation);
 				}
+				return;
 			}
 		}
 	}

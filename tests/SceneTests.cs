@@ -84,6 +84,11 @@ public class SceneTests
         Assert.Equal("Barrel", prop.selectProp.name);
         Assert.True(prop.selectProp.gameObject.activeSelf);
         Assert.Equal("Player Prop", prop.selectProp.gameObject.tag);
+
+        // Two scene props on the line of sight: the nearer one is taken.
+        ScenePropsList.instance.props[2].transform.position = new Vector3(0, 1, 10);
+        Game.Do("key Fire down", "wait 0.2", "key Fire up", "wait 0.5");
+        Assert.Equal("Crate", prop.selectProp.name);
     }
 
     [Fact]
