@@ -25,9 +25,9 @@ public class URLStorage : MonoBehaviour
 
 	#region Accounts System url's
 
-	public static string loginRegister		= "http://accounts.example/Prop%20Hunt%20Portable/Accounts%20System/LoginRegister.php";
-	public static string securityDBsettings	= "http://accounts.example/Prop%20Hunt%20Portable/Accounts%20System/SecurityDBsettings.php";
-	public static string setGetVariable		= "http://accounts.example/Prop%20Hunt%20Portable/Accounts%20System/SetGetVariable.php";
+	public static string loginRegister		= "https://accounts.example/Prop%20Hunt%20Portable/Accounts%20System/LoginRegister.php";
+	public static string securityDBsettings	= "https://accounts.example/Prop%20Hunt%20Portable/Accounts%20System/SecurityDBsettings.php";
+	public static string setGetVariable		= "https://accounts.example/Prop%20Hunt%20Portable/Accounts%20System/SetGetVariable.php";
 
 	#endregion
 
