@@ -92,7 +92,8 @@ public class RoundSystem : Photon.MonoBehaviour
         if (PhotonNetwork.isMasterClient)
         {
             OnSendStatusLine("[d01265]" + player.name + " " + Localization.Get("Disconnect") + "[-]", true, string.Empty);
-            CheckPlayers();
+            if (roundState == RoundState.PlayRound)
+                CheckPlayers();
         }
     }
 
