@@ -66,10 +66,10 @@ public class SpectateCamera : MonoBehaviour
 			mTransform.localRotation *= Quaternion.AngleAxis(rotation.y, Vector3.left);
 
 			//Движение по вертикали.
-			mTransform.position += mTransform.forward * moveSpeed * qInput.GetAxis("Vertical");
+			mTransform.position += mTransform.forward * moveSpeed * qInput.GetAxis("Vertical") * Time.deltaTime;
 
 			//Движение по горизонтали.
-			mTransform.position += mTransform.right * moveSpeed * qInput.GetAxis("Horizontal");
+			mTransform.position += mTransform.right * moveSpeed * qInput.GetAxis("Horizontal") * Time.deltaTime;
 		}
 	}
 

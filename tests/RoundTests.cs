@@ -217,7 +217,7 @@ public class RoundTests
             Assert.True(Game.Until(() => NGUIRoundSystem.instance.spectateCameraController.activeSelf, 3));
             Transform camera = ControllerSystem.instance.spectateCamera.transform;
             Vector3 at = camera.position;
-            Game.Do("axis Vertical 0.1", "wait 0.1", "axis Vertical 0");
+            Game.Do("axis Vertical 1", "wait 0.1", "axis Vertical 0");
             Assert.True(camera.position.z > at.z + 0.5f);
         }
     }
