@@ -78,6 +78,7 @@ public class mDownloadMap : MonoBehaviour
 			AssetBundleSystem.OnSetBundle( www.assetBundle );
 			function();
 		}
+		www.Dispose();
 	}
 
 	void SetMap()

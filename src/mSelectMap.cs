@@ -70,6 +70,12 @@ public class mSelectMap : MonoBehaviour
 		WWW www = new WWW( url );
 		yield return www;
 		
+		if(!string.IsNullOrEmpty(www.error))
+		{
+			mSimpleLabel.ShowLabel( www.error, 2f, "Menu" );
+			yield break;
+		}
+
 		jsonArray = JSONArray.Parse( www.text );
 
 		CreateJson();

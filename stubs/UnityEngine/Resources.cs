@@ -84,6 +84,8 @@ public class WWW
         Task.Run(() => Fetch(key));
     }
 
+    public void Dispose() => data = null;
+
     public static WWW LoadFromCacheOrDownload(string url, int version) => new WWW(url, url + "\n" + version);
 
     internal static bool CleanCache()
