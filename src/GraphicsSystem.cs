@@ -18,6 +18,6 @@ public class GraphicsSystem : MonoBehaviour
         PlayerPrefs.SetInt("Graphics", q);
 
         if (VersionManager.testVersion)
-            QualitySettings.SetQualityLevel(q);
+            QualitySettings.SetQualityLevel(q - 1);
     }
 }

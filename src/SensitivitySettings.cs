@@ -11,7 +11,7 @@ public class SensitivitySettings : MonoBehaviour
     private void Start()
     {
         sliderX.value = PlayerPrefs.GetFloat("SensitivityXSlider", sliderX.value);
-        sliderY.value = PlayerPrefs.GetFloat("SensitivityYSlider", sliderX.value);
+        sliderY.value = PlayerPrefs.GetFloat("SensitivityYSlider", sliderY.value);
     }
 
     public void X(float x)
