@@ -66,6 +66,9 @@ public class HunterController : Photon.MonoBehaviour
 				RoundSystem.instance.player = gameObject;
 			}
 		}
+		else {
+			PhotonNetwork.offlineMode = true;
+		}
 		
 		roundSystem = RoundSystem.instance;
 		
