@@ -71,8 +71,7 @@ public class ChatSystem : MonoBehaviour
         List<int> yPos = new List<int>();
         for (int i = 0; i < labels.Count; i++)
         {
-            int value = labels[labels.Count - i - 1].GetComponent<UILabel>().height;
-            yPos.Add(value);
+            yPos.Add(labels[labels.Count - i - 1].GetComponent<UILabel>().height);
         }
 
         for (int i = 0; i < labels.Count; i++)

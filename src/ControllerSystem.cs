@@ -184,7 +184,7 @@ public class ControllerSystem : Photon.MonoBehaviour
 				json.Add("rotY", hunter.transform.rotation.y);
 				json.Add("rotZ", hunter.transform.rotation.z);
 				json.Add("rotW", hunter.transform.rotation.w);
-				json.Add("skin", (double)CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt("SelectSkin", 0));
+				json.Add("skin", CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt("SelectSkin", 0));
 				photonView.RPC("OnStartSetSettings", player, "1", json.ToString());
 			}
 		}

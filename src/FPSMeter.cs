@@ -18,7 +18,7 @@ public class FPSMeter : MonoBehaviour
         instance = this;
 
         timeleft = updateInterval;
-        SetActive(PlayerPrefs.GetInt("FPS Meter", 1) == 1 ? true : false);
+        SetActive(PlayerPrefs.GetInt("FPS Meter", 1) == 1);
 
         DispatcherSystem.AddEventListener("UpdateOptions", OnUpdateOptions);
     }
@@ -35,8 +35,7 @@ public class FPSMeter : MonoBehaviour
             if (timeleft <= 0)
             {
                 float fps = accum / frames;
-                string format = string.Format("{0:F2} FPS", fps);
-                label.text = format;
+                label.text = string.Format("{0:F2} FPS", fps);
 
                 timeleft = updateInterval;
                 accum = 0;
@@ -53,6 +52,6 @@ public class FPSMeter : MonoBehaviour
 
     private void OnUpdateOptions(CEvent c)
     {
-        SetActive(PlayerPrefs.GetInt("FPS Meter", 1) == 1 ? true : false);
+        SetActive(PlayerPrefs.GetInt("FPS Meter", 1) == 1);
     }
 }

@@ -191,7 +191,7 @@ public class HunterController : Photon.MonoBehaviour
 		{
 			// Only the owner sets isFire from input; outside PlayRound it is forced false so
 			// remote copies stop playing shots.
-			isFire = qInput.GetKey("Fire") ? true : false;
+			isFire = qInput.GetKey("Fire");
 			
 			if (isFire && !isDead)
 			{

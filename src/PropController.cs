@@ -181,21 +181,18 @@ public class PropController : Photon.MonoBehaviour
 			//Если игрок нажал на одну из следующих кнопок WASD.
 			if (qInput.GetAxis("Horizontal") != 0 || qInput.GetAxis("Vertical") != 0)
 			{
-				float Horizontal = 0;
-				float Vertical = 0;
-
-				Horizontal = qInput.GetAxis("Horizontal");
-				Vertical = qInput.GetAxis("Vertical");
+				float horizontal = qInput.GetAxis("Horizontal");
+				float vertical = qInput.GetAxis("Vertical");
 
 				//Если все нормально то.
-				if (Horizontal != 0 || Vertical != 0)
+				if (horizontal != 0 || vertical != 0)
 				{
 					//Движение предмета.
 
 					//Получаем курс камеры, что бы двигать по направлению куда мы смотрим.
 					Vector3 camForward = Vector3.Scale(cameraSettings.camera.forward, new Vector3(1, 0, 1)).normalized;
 					//Находим переменную Y от Input.
-					Vector3 moveDirection = (Vertical * camForward + Horizontal * cameraSettings.camera.right).normalized;
+					Vector3 moveDirection = (vertical * camForward + horizontal * cameraSettings.camera.right).normalized;
 
 					//Если твердое тело меньше чем макс скорость.
 					if (selectProp.rigidbody.velocity.magnitude < controllerSettings.maxSpeed)
@@ -507,9 +504,7 @@ public class PropController : Photon.MonoBehaviour
 	//Функция генерации урона.
 	int DamageRandom(Vector2 damage)
 	{
-		int tempDamage = Mathf.FloorToInt(Random.Range(damage.x, damage.y));
-
-		return tempDamage;
+		return Mathf.FloorToInt(Random.Range(damage.x, damage.y));
 	}
 
 	//Установка активного состояния.
@@ -574,11 +569,7 @@ public class PropController : Photon.MonoBehaviour
 
 	private void OnUpdateOptions(CEvent c)
 	{
-		Vector2 rotation = Vector2.zero;
-		rotation.x = PlayerPrefs.GetInt("Mouse X",3) * 40;
-		rotation.y = PlayerPrefs.GetInt("Mouse Y",3) * 40;
-
-		cameraSettings.xSpeed = rotation.x;
-		cameraSettings.ySpeed = rotation.y;
+		cameraSettings.xSpeed = PlayerPrefs.GetInt("Mouse X",3) * 40;
+		cameraSettings.ySpeed = PlayerPrefs.GetInt("Mouse Y",3) * 40;
 	}
 }

@@ -16,29 +16,23 @@ public class SensitivitySettings : MonoBehaviour
 
     public void X(float x)
     {
-        float f = x;
+        int sensitivity = Mathf.FloorToInt(x / 0.111f + 1);
 
-        x = x / 0.111f + 1;
-        int a = Mathf.FloorToInt(x);
+        PlayerPrefs.SetFloat("SensitivityXSlider", x);
+        PlayerPrefs.SetInt("Mouse X", sensitivity);
 
-        PlayerPrefs.SetFloat("SensitivityXSlider", f);
-        PlayerPrefs.SetInt("Mouse X", a);
-
-        labelX.text = "X: " + a.ToString();
+        labelX.text = "X: " + sensitivity.ToString();
         DispatcherSystem.Dispatch("UpdateOptions");
     }
 
     public void Y(float y)
     {
-        float f = y;
+        int sensitivity = Mathf.FloorToInt(y / 0.111f + 1);
 
-        y = y / 0.111f + 1;
-        int a = Mathf.FloorToInt(y);
+        PlayerPrefs.SetFloat("SensitivityYSlider", y);
+        PlayerPrefs.SetInt("Mouse Y", sensitivity);
 
-        PlayerPrefs.SetFloat("SensitivityYSlider", f);
-        PlayerPrefs.SetInt("Mouse Y", a);
-
-        labelY.text = "Y: " + a.ToString();
+        labelY.text = "Y: " + sensitivity.ToString();
         DispatcherSystem.Dispatch("UpdateOptions");
     }
 }

@@ -75,11 +75,7 @@ public class SpectateCamera : MonoBehaviour
 
 	void OnUpdateOptions()
 	{
-		Vector2 rotation = Vector2.zero;
-		rotation.x = PlayerPrefs.GetInt("Mouse X",3) * 3;
-		rotation.y = PlayerPrefs.GetInt("Mouse Y",3) * 3;
-
-		lookSpeedX = rotation.x;
-		lookSpeedY = rotation.y;
+		lookSpeedX = PlayerPrefs.GetInt("Mouse X",3) * 3;
+		lookSpeedY = PlayerPrefs.GetInt("Mouse Y",3) * 3;
 	}
 }

@@ -84,8 +84,7 @@ public class mDownloadMap : MonoBehaviour
 	void SetMap()
 	{
 		AssetBundleSystem.Unload(true);
-		byte[] map = null;
-		map = OnSelectMap().map.bytes;
+		byte[] map = OnSelectMap().map.bytes;
 		AssetBundle bundle = AssetBundle.CreateFromMemoryImmediate( map );
 		AssetBundleSystem.OnSetBundle( bundle );
 		function();

@@ -78,10 +78,7 @@ public class mPhotonSettings : MonoBehaviour
 		string roomName = mCreateServer.instance.serverName.value;
 		int maxplayers = mCreateServer.instance.maxPlayers;
 
-		string map = selectMap.mapName;
-		string url = selectMap.mapUrl;
-		int version = selectMap.mapVersion;
-		ExitGames.Client.Photon.Hashtable roomHT = RoomCustomPropertiesStatic.CreateRoomHashtable(PhotonNetwork.room, map, url, version);
+		ExitGames.Client.Photon.Hashtable roomHT = RoomCustomPropertiesStatic.CreateRoomHashtable(PhotonNetwork.room, selectMap.mapName, selectMap.mapUrl, selectMap.mapVersion);
 		PhotonNetwork.CreateRoom(roomName, true, true, maxplayers, roomHT, null);
 
 		if(Prime31.PlayGameServices.isSignedIn())

@@ -83,16 +83,14 @@ public class mSelectMap : MonoBehaviour
 
 	void CreateJson()
 	{
-		JSONArray jsonMaps = jsonArray;
-
-		for(int i = 0; i < jsonMaps.Length; i++)
+		for(int i = 0; i < jsonArray.Length; i++)
 		{
-			for(int j = 0; j < jsonMaps[i].Array.Length; j+=3)
+			for(int j = 0; j < jsonArray[i].Array.Length; j+=3)
 			{
 				MapClass newMap = new MapClass();
-				newMap.mapName = jsonMaps[i].Array[j].Str;
-				newMap.mapUrl = jsonMaps[i].Array[j+1].Str;
-				newMap.mapVersion = (int)jsonMaps[i].Array[j+2].Number;
+				newMap.mapName = jsonArray[i].Array[j].Str;
+				newMap.mapUrl = jsonArray[i].Array[j+1].Str;
+				newMap.mapVersion = (int)jsonArray[i].Array[j+2].Number;
 
 				maps.Add( newMap );
 			}
