@@ -40,7 +40,7 @@ public class ChatSystem : MonoBehaviour
         }
     }
 
-    public void OnNewLine(string  text)
+    public void OnNewLine(string text)
     {
         Transform label = null;
 
@@ -68,17 +68,17 @@ public class ChatSystem : MonoBehaviour
 
         labels.Add(label);
 
-        List<int> yPos = new List<int>();
+        List<int> heights = new List<int>();
         for (int i = 0; i < labels.Count; i++)
         {
-            yPos.Add(labels[labels.Count - i - 1].GetComponent<UILabel>().height);
+            heights.Add(labels[labels.Count - i - 1].GetComponent<UILabel>().height);
         }
 
         for (int i = 0; i < labels.Count; i++)
         {
             int size = 0;
-            for (int p = 0; p < yPos.Count - i - 1; p++)
-                size += yPos[p];
+            for (int p = 0; p < heights.Count - i - 1; p++)
+                size += heights[p];
 
             Vector3 pos = Vector3.down * size;
             nHOTween.PositionTween(labels[i].gameObject, 0.5f, pos, false, posAnimation);

@@ -51,9 +51,9 @@ public class ControllerSystem : Photon.MonoBehaviour
 		photonView.RPC("SetActiveHunterPhoton", PhotonTargets.All, isHunter, positionHunter);
 	}
 
-	public void SetActiveHunter(bool isHunter, Vector3 positionHunter, PhotonPlayer targets)
+	public void SetActiveHunter(bool isHunter, Vector3 positionHunter, PhotonPlayer target)
 	{
-		photonView.RPC("SetActiveHunterPhoton", targets, isHunter, positionHunter);
+		photonView.RPC("SetActiveHunterPhoton", target, isHunter, positionHunter);
 	}
 
 	[RPC]
@@ -82,9 +82,9 @@ public class ControllerSystem : Photon.MonoBehaviour
 		photonView.RPC("SetActivePropPhoton", PhotonTargets.All, isProp, positionProp);
 	}
 
-	public void SetActiveProp(bool isProp, Vector3 positionProp, PhotonPlayer targets)
+	public void SetActiveProp(bool isProp, Vector3 positionProp, PhotonPlayer target)
 	{
-		photonView.RPC("SetActivePropPhoton", targets, isProp, positionProp);
+		photonView.RPC("SetActivePropPhoton", target, isProp, positionProp);
 	}
 
 	[RPC]
@@ -191,11 +191,11 @@ public class ControllerSystem : Photon.MonoBehaviour
 	}
 
 	[RPC]
-	void OnStartSetSettings(string i, string jsonString)
+	void OnStartSetSettings(string controller, string jsonString)
 	{
 		print("OnStartSetSettings");
 		Boomlagoon.JSON.JSONObject json = Boomlagoon.JSON.JSONObject.Parse(jsonString);
-		if(int.Parse(i) == 0)
+		if(int.Parse(controller) == 0)
 		{
 			SetActivePropPhoton(true, Vector3.zero);
 			var newPos = new Vector3((float)json.GetNumber("posX"), (float)json.GetNumber("posY"), (float)json.GetNumber("posZ"));

@@ -10,14 +10,14 @@ public class GraphicsSystem : MonoBehaviour
         slider.value = (PlayerPrefs.GetInt("Graphics", 6) - 1) * 0.2f;
     }
 
-    public void SaveGraphics(float c)
+    public void SaveGraphics(float value)
     {
-        int q = Mathf.FloorToInt(c * 5 + 1);
-        label.text = q.ToString();
+        int quality = Mathf.FloorToInt(value * 5 + 1);
+        label.text = quality.ToString();
 
-        PlayerPrefs.SetInt("Graphics", q);
+        PlayerPrefs.SetInt("Graphics", quality);
 
         if (VersionManager.testVersion)
-            QualitySettings.SetQualityLevel(q - 1);
+            QualitySettings.SetQualityLevel(quality - 1);
     }
 }

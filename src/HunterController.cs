@@ -490,9 +490,9 @@ public class HunterController : Photon.MonoBehaviour
 		valueRotation = rot;
 	}
 	
-	public void SetMove (bool setActive)
+	public void SetMove (bool move)
 	{
-		isMove = setActive;
+		isMove = move;
 		
 		// Clearing input stops the character from continuing the last move, look or fire after
 		// input is frozen.

@@ -24,26 +24,26 @@ public class KickGUISystem : MonoBehaviour
         {
             if (players[i].ID != PhotonNetwork.player.ID)
             {
-                GameObject l;
+                GameObject label;
                 if (pool.Count != 0)
                 {
-                    l = pool[pool.Count - 1];
+                    label = pool[pool.Count - 1];
                     pool.RemoveAt(pool.Count - 1);
                 }
                 else
                 {
-                    l = (GameObject)Instantiate(target, Vector3.zero, Quaternion.identity);
+                    label = (GameObject)Instantiate(target, Vector3.zero, Quaternion.identity);
                 }
 
-                l.transform.parent = parent;
-                l.transform.localScale = Vector3.one;
-                l.transform.localPosition = Vector3.up * (160 - 35 * i);
+                label.transform.parent = parent;
+                label.transform.localScale = Vector3.one;
+                label.transform.localPosition = Vector3.up * (160 - 35 * i);
 
-                l.SetActive(true);
-                l.GetComponent<UILabel>().text = players[i].name;
-                l.name = players[i].ID.ToString();
+                label.SetActive(true);
+                label.GetComponent<UILabel>().text = players[i].name;
+                label.name = players[i].ID.ToString();
 
-                labels.Add(l);
+                labels.Add(label);
             }
         }
     }

@@ -124,14 +124,14 @@ public class NGUIRoundSystem : MonoBehaviour
         timeLabel.gameObject.SetActive(true);
     }
 
-    public void SetActiveCameraAds(bool a)
+    public void SetActiveCameraAds(bool showBanner)
     {
         //If developer and VIP
         if (ObscuredPrefs.GetBool("IsDeveloper") && ObscuredPrefs.GetBool("IsVIP")) return;
 
-        isShowSimpleBanner = a;
+        isShowSimpleBanner = showBanner;
 
-        if (a)
+        if (showBanner)
             timeLabel.transform.localPosition = new Vector3(0f, -95f, 0f);
         else
             timeLabel.transform.localPosition = new Vector3(0f, -138f, 0f);

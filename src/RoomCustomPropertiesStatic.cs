@@ -93,7 +93,7 @@ static class RoomCustomPropertiesStatic
 	/// <param name="url">Link for download Map</param>
 	/// <param name="version">Version of Map</param>
 	/// <returns>Return Hastable with map name, url and version</returns>
-	public static ExitGames.Client.Photon.Hashtable CreateRoomHashtable(this RoomInfo photonNetwork, string mapName, string url, int version)
+	public static ExitGames.Client.Photon.Hashtable CreateRoomHashtable(this RoomInfo room, string mapName, string url, int version)
 	{
 		ExitGames.Client.Photon.Hashtable roomCustom = new ExitGames.Client.Photon.Hashtable();
 		roomCustom["mapName"] = mapName;

@@ -308,26 +308,26 @@ public class RoundSystem : Photon.MonoBehaviour
     #region Chat
     public void OnChat(string text)
     {
-        string s = string.Empty;
+        string line = string.Empty;
 
         if(PlayerCustomPropertiesStatic.GetTeam(PhotonNetwork.player) == Team.Hunter)
-            s += "[0DC4E0][H]";
+            line += "[0DC4E0][H]";
         else if (PlayerCustomPropertiesStatic.GetTeam(PhotonNetwork.player) == Team.Prop)
-            s += "[d01265][P]";
+            line += "[d01265][P]";
         else
-            s += "[ffdc08][D]";
+            line += "[ffdc08][D]";
 
-        s += " " + PhotonNetwork.playerName + ":[-] " + text;
+        line += " " + PhotonNetwork.playerName + ":[-] " + text;
 
-        photonView.RPC("OnChatPhoton", PhotonTargets.All, s);
+        photonView.RPC("OnChatPhoton", PhotonTargets.All, line);
 
         Prime31.PlayGameServices.incrementAchievement("YOUR_ACHIEVEMENT_ID", 1);
     }
 
     [RPC]
-    private void OnChatPhoton(string w)
+    private void OnChatPhoton(string text)
     {
-        ChatSystem.instance.OnNewLine(w);
+        ChatSystem.instance.OnNewLine(text);
     }
     #endregion
 

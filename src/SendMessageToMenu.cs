@@ -33,10 +33,10 @@ public class SendMessageToMenu : MonoBehaviour
         instance.sendMessageText = text;
     }
 
-    private void OnLevelWasLoaded(int i)
+    private void OnLevelWasLoaded(int level)
     {
         //Menu
-        if (i == 1 && isSendMessageText)
+        if (level == 1 && isSendMessageText)
         {
             Invoke("SendMessageData", 0.3f);
         }

@@ -35,13 +35,13 @@ public class mSelectList : MonoBehaviour
 		RoomInfo[] roomInfoList = PhotonNetwork.GetRoomList();
 		for(int i = 0; i < roomInfoList.Length; i++)
 		{
-			GameObject sl = (GameObject)Instantiate(instance.roomButton);
-			sl.transform.parent = instance.root.transform;
-			sl.transform.localScale = Vector3.one;
-			sl.SetActive(true);
-			sl.GetComponent<mSelectListRoomButton>().AddRoomInfo(roomInfoList[i]);
-			sl.transform.localPosition = Vector3.up * (90 - 35 * i);
-			instance.roomList.Add(sl);
+			GameObject button = (GameObject)Instantiate(instance.roomButton);
+			button.transform.parent = instance.root.transform;
+			button.transform.localScale = Vector3.one;
+			button.SetActive(true);
+			button.GetComponent<mSelectListRoomButton>().AddRoomInfo(roomInfoList[i]);
+			button.transform.localPosition = Vector3.up * (90 - 35 * i);
+			instance.roomList.Add(button);
 		}
 	}
 

@@ -61,8 +61,8 @@ public class qInput : MonoBehaviour
 		//Cоздает объект.
 		if (!isCreateObject)
 		{
-			GameObject qInput = new GameObject("qInput");
-			qInput.AddComponent<qInput>();
+			GameObject inputObject = new GameObject("qInput");
+			inputObject.AddComponent<qInput>();
 			isCreateObject = true;
 
 			//Если платформа не Android, то заполняем массив стандартными значениями.

@@ -120,22 +120,22 @@ public class Server
                 }
                 break;
             case PhotonWire.Join:
-                Game j = games.Find(x => x.app == p.app && x.name == (string)m[1]);
-                if (g != null || j == null || !j.open || j.max > 0 && j.peers.Count >= j.max)
+                Game room = games.Find(x => x.app == p.app && x.name == (string)m[1]);
+                if (g != null || room == null || !room.open || room.max > 0 && room.peers.Count >= room.max)
                     Send(p, PhotonWire.Failed, false);
                 else
-                    Enter(p, j, false);
+                    Enter(p, room, false);
                 break;
             case PhotonWire.Leave:
                 Remove(p);
                 PushLobby(p.app);
                 break;
             case PhotonWire.PlayerProps:
-                Peer t = g == null ? p : g.peers.Find(q => q.id == (int)m[1]);
-                if (t == null) break;
-                if (m[2] != null) t.name = (string)m[2];
-                Merge(t.props, m[3]);
-                if (g != null) Relay(p, PhotonWire.PlayerProps, t.id, m[2], m[3]);
+                Peer target = g == null ? p : g.peers.Find(q => q.id == (int)m[1]);
+                if (target == null) break;
+                if (m[2] != null) target.name = (string)m[2];
+                Merge(target.props, m[3]);
+                if (g != null) Relay(p, PhotonWire.PlayerProps, target.id, m[2], m[3]);
                 break;
             case PhotonWire.RoomProps:
                 if (g == null) break;
@@ -152,10 +152,10 @@ public class Server
                         Send(q, PhotonWire.Event, p.id, m[3]);
                 break;
             case PhotonWire.Kick:
-                Peer k = g != null && g.peers[0] == p ? g.peers.Find(q => q.id == (int)m[1]) : null;
-                if (k == null) break;
-                Remove(k);
-                k.tcp.Close();
+                Peer kicked = g != null && g.peers[0] == p ? g.peers.Find(q => q.id == (int)m[1]) : null;
+                if (kicked == null) break;
+                Remove(kicked);
+                kicked.tcp.Close();
                 break;
         }
     }
