@@ -68,7 +68,7 @@ public class ControllerSystem : Photon.MonoBehaviour
 		else
 		{
 			hunter.SetActive(isHunter);
-			hunter.transform.position = positionHunter;;
+			hunter.transform.position = positionHunter;
 		}
 		
 		if(isHunter)

@@ -450,8 +450,7 @@ public class HunterController : Photon.MonoBehaviour
 	#region DefaultValue
 	void OnDefaultValue()
 	{
-		// Delayed 0.1 s, likely so owner state is settled after enable; all reset happens inside
-		// the timer.
+		// Delayed 0.1 s after enable; all reset happens inside the timer.
 		vp_Timer.In(0.1f, () => {
 			if (photonView.isMine)
 			{
